@@ -1,0 +1,5 @@
+public enum PlatformTypes
+{
+    Android,
+    AndroidTV
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// In-app products; Huey removes the ads.
+/// </summary>
+public enum eIAP
+{
+    Huey,
+    Chinook
+}

@@ -1,0 +1,15 @@
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void BootShowsTheMainMenuWithLocalizedLabels()
+    {
+        using var game = new Game();
+        string screen = game.Run("wait 1");
+        Assert.Contains("[MainMenuGUI]", screen);
+        foreach (string text in new[] { "START", "OPTIONS", "MORE GAMES", "TUTORIAL", "QUIT", "SIGN IN", "NOBODY GETS LEFT BEHIND" })
+            Assert.Contains("\"" + text + "\"", screen);
+        Assert.DoesNotContain("BUTTON_", screen);
+    }
+}
