@@ -53,6 +53,7 @@ public class HUD : GUIMenu
 		PositionThis();
 
 		InitOkButtons(null, OnPause);
+		_onPause = OnPause;
     }
 
 	void InitLabels()

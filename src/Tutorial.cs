@@ -184,10 +184,6 @@ public class Tutorial : MonoBehaviour
         while (t < duration)
         {
             Time.timeScale = Mathf.Lerp(from, to, t / duration);
-            // Clamp only holds when easing down; when easing up, Lerp's result is always at or
-            // above `to` for the whole duration.
-            if (Time.timeScale <= to)
-                Time.timeScale = to;
             Time.fixedDeltaTime = fixedDeltaTime * Time.timeScale;
             yield return 0;
             // Dividing by timeScale turns scaled frame time back into real time; a target of
