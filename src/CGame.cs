@@ -94,6 +94,7 @@ public class CGame : MonoBehaviour
             Destroy(gameManager.gameObject);
         gameManager = null;
         StopMusic();
+        popupLayer.CloseTutorialGUI();
         menuLayer.CloseMainMenuGUI();
         menuLayer.CloseSelectMissionGUI();
         menuLayer.CloseStartGameGUI();
