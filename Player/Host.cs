@@ -49,9 +49,11 @@ public class Host
             case "tap":
                 UIButton button = FindButton(words[1]);
                 if (button == null) throw new ArgumentException("no active button " + words[1]);
-                button.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS, targetObj = button });
-                button.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.RELEASE, targetObj = button });
-                Frames(1);
+                EngineLoop.Frame(FrameSeconds, () =>
+                {
+                    button.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.PRESS, targetObj = button });
+                    button.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.RELEASE, targetObj = button });
+                });
                 break;
             case "key":
                 Hold(new[] { words[1] }, 1);
@@ -68,9 +70,9 @@ public class Host
                 Frames(1);
                 break;
             case "alert":
-                if (!EtceteraAndroidManager.Answer(words[1] == "cancel" ? null : words[1]))
-                    throw new ArgumentException("no open alert with " + words[1]);
-                Frames(1);
+                bool answered = false;
+                EngineLoop.Frame(FrameSeconds, () => answered = EtceteraAndroidManager.Answer(words[1] == "cancel" ? null : words[1]));
+                if (!answered) throw new ArgumentException("no open alert with " + words[1]);
                 break;
             default:
                 throw new ArgumentException("unknown command");

@@ -95,6 +95,7 @@ public class CGame : MonoBehaviour
         gameManager = null;
         StopMusic();
         popupLayer.CloseTutorialGUI();
+        popupLayer.ClosePauseGUI();
         menuLayer.CloseMainMenuGUI();
         menuLayer.CloseSelectMissionGUI();
         menuLayer.CloseStartGameGUI();

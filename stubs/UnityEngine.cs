@@ -254,6 +254,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal bool done;
+        internal readonly int startFrame = EngineLoop.frameCount;
         object waiting;
         float until;
 
@@ -394,10 +395,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame of the given real length.</summary>
-        public static void Frame(float realSeconds)
+        internal static int frameCount;
+
+        /// <summary>Runs one frame of the given real length; input, if any, is handled at its
+        /// start, before the behaviours update.</summary>
+        public static void Frame(float realSeconds, Action input = null)
         {
+            frameCount++;
             Time.Advance(realSeconds);
+            input?.Invoke();
             var behaviours = Live(typeof(MonoBehaviour)).Cast<MonoBehaviour>().ToList();
             foreach (var b in behaviours)
             {
@@ -409,7 +415,7 @@ namespace UnityEngine
                 }
                 b.Call("Update");
             }
-            foreach (var co in coroutines.ToList())
+            foreach (var co in coroutines.Where(c => c.startFrame != frameCount).ToList())
             {
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) co.done = true;
                 co.Step();
@@ -480,6 +486,7 @@ namespace UnityEngine
             FlushDestroys();
             objects.Clear();
             coroutines.Clear();
+            frameCount = 0;
             Time.Reset();
             Input.Reset();
             Application.quitRequested = false;

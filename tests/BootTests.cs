@@ -8,8 +8,9 @@ public class BootTests
         using var game = new Game();
         string screen = game.Run("wait 1");
         Assert.Contains("[MainMenuGUI]", screen);
-        foreach (string text in new[] { "START", "OPTIONS", "MORE GAMES", "TUTORIAL", "QUIT", "SIGN IN", "NOBODY GETS LEFT BEHIND" })
+        foreach (string text in new[] { "START", "OPTIONS", "MORE GAMES", "TUTORIAL", "QUIT", "SIGN IN" })
             Assert.Contains("\"" + text + "\"", screen);
+        Assert.Matches("label lbl_slogen \"[A-Z ,]+\"", screen);
         Assert.DoesNotContain("BUTTON_", screen);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,41 +12,61 @@ public sealed class Game : IDisposable
 {
     readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
-    public readonly string Prefs = Path.GetTempFileName();
+    readonly string prefs = Path.GetTempFileName();
     public Host Host;
 
-    public Game(bool tv = false)
+    /// <summary>settings: "KEY=value" pairs of whole numbers, as saved before this start.</summary>
+    public Game(string settings = "", bool tv = false, int memoryMB = 2048)
     {
-        File.Delete(Prefs);
+        File.WriteAllLines(prefs, settings.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+            .Select(s => s.Split('=')).Select(kv => kv[0] + "\ti\t" + kv[1]));
         Console.SetOut(output);
-        Host = new Host(Prefs, tv);
+        SystemInfo.systemMemorySize = memoryMB;
+        Host = new Host(prefs, tv);
     }
 
-    /// <summary>Starts the app again on the same settings, as after quitting.</summary>
-    public void Restart(bool tv = false)
+    /// <summary>Quits and starts the app again on the same settings.</summary>
+    public void Restart()
     {
         PlayerPrefs.Save();
-        Host = new Host(Prefs, tv);
+        Host = new Host(prefs, false);
     }
 
-    /// <summary>Runs commands; returns what they printed.</summary>
+    /// <summary>Runs Player commands; returns all printed since the last call.</summary>
     public string Run(params string[] commands)
     {
-        output.GetStringBuilder().Clear();
         foreach (string c in commands) Host.Run(c);
-        return output.ToString();
+        string printed = output.ToString();
+        output.GetStringBuilder().Clear();
+        return printed;
     }
 
-    public T Find<T>() where T : UnityEngine.Object
+    /// <summary>The live object of that type that is active in the scene.</summary>
+    public static T Find<T>() where T : Component
     {
-        foreach (T t in Resources.FindObjectsOfTypeAll<T>())
-            if ((t as Component)?.gameObject.activeInHierarchy ?? true) return t;
-        return null;
+        return Resources.FindObjectsOfTypeAll<T>().FirstOrDefault(t => t.gameObject.activeInHierarchy);
+    }
+
+    public static UIButton Button(string name)
+    {
+        return Resources.FindObjectsOfTypeAll<UIButton>().FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy);
+    }
+
+    public static GameManager Gm { get { return CGame.gameManager; } }
+    public static Helicopter Heli { get { return CGame.gameManager.helicopter; } }
+
+    /// <summary>Puts the helicopter somewhere, tilted, flying or standing.</summary>
+    public static void Place(float x, float y, float tilt = 0f)
+    {
+        Heli.transform.position = new Vector3(x, y, 0f);
+        Heli.transform.localEulerAngles = new Vector3(0f, 0f, tilt);
+        Heli.isLanded = y <= 0f;
     }
 
     public void Dispose()
     {
+        SystemInfo.systemMemorySize = 2048;
         Console.SetOut(console);
-        File.Delete(Prefs);
+        File.Delete(prefs);
     }
 }
