@@ -41,6 +41,12 @@ public sealed class Game : IDisposable
         return printed;
     }
 
+    /// <summary>From the main menu through the mission selection and the loadout into play.</summary>
+    public string PlayMission(int level)
+    {
+        return Run("tap btn_start", "tap btn_mission_" + level, "tap btn_play", "wait 1", "tap btn_play", "wait 1");
+    }
+
     /// <summary>The live object of that type that is active in the scene.</summary>
     public static T Find<T>() where T : Component
     {
