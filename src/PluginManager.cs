@@ -7,17 +7,17 @@ using Prime31;
 /// </summary>
 public static class PluginManager
 {
-    public static Social social = new Social();
-    public static IAP iap = new IAP();
+    public static Social social;
+    public static IAP iap;
 
     /// <summary>
-    /// Listens to the billing plugin; runs once at start.
+    /// Runs once at start: makes both and listens to the billing plugin.
     /// </summary>
     public static void Init()
     {
-        Billing.purchaseSucceededEvent -= iap.PurchaseSucceeded;
+        social = new Social();
+        iap = new IAP();
         Billing.purchaseSucceededEvent += iap.PurchaseSucceeded;
-        Billing.purchaseFailedEvent -= iap.PurchaseFailed;
         Billing.purchaseFailedEvent += iap.PurchaseFailed;
     }
 

@@ -15,11 +15,11 @@ public sealed class Game : IDisposable
     readonly string prefs = Path.GetTempFileName();
     public Host Host;
 
-    /// <summary>settings: "KEY=value" pairs of whole numbers, as saved before this start.</summary>
+    /// <summary>settings: "KEY=value" pairs, as saved before this start.</summary>
     public Game(string settings = "", bool tv = false, int memoryMB = 2048)
     {
         File.WriteAllLines(prefs, settings.Split(' ', StringSplitOptions.RemoveEmptyEntries)
-            .Select(s => s.Split('=')).Select(kv => kv[0] + "\ti\t" + kv[1]));
+            .Select(s => s.Split('=')).Select(kv => kv[0] + (int.TryParse(kv[1], out _) ? "\ti\t" : "\ts\t") + kv[1]));
         Console.SetOut(output);
         SystemInfo.systemMemorySize = memoryMB;
         Host = new Host(prefs, tv);
