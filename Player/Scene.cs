@@ -31,7 +31,7 @@ public static class Scene
         prefabRoot = new GameObject("Prefabs");
         prefabRoot.SetActive(false);
 
-        new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0f, 10f, -20f);
+        new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0f, 5f, -10f);
 
         var game = new GameObject("CGame");
         game.SetActive(false);
