@@ -66,6 +66,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Removes a GameObject and its children at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
             if (obj) EngineLoop.pendingDestroy.Add(obj);
@@ -86,8 +87,6 @@ namespace UnityEngine
         bool _active = true;
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -441,27 +440,12 @@ namespace UnityEngine
                 Object obj = pendingDestroy[0];
                 pendingDestroy.RemoveAt(0);
                 if (obj.destroyed) continue;
-                if (obj is GameObject go) DestroyTree(go);
-                else if (obj is Component c) DestroyComponent(c);
+                if (obj is GameObject go)
+                {
+                    DestroyBranch(go);
+                    go.transform.SetParentLocal(null);
+                }
             }
-        }
-
-        static void DestroyComponent(Component c)
-        {
-            if (c is MonoBehaviour b && b.awoken)
-            {
-                if (b.gameObject.activeInHierarchy) b.Disabled();
-                c.destroyed = true;
-                b.Call("OnDestroy");
-            }
-            c.destroyed = true;
-            c.gameObject.components.Remove(c);
-        }
-
-        static void DestroyTree(GameObject go)
-        {
-            if (go.transform.parent != null) go.transform.SetParentLocal(null);
-            DestroyBranch(go);
         }
 
         static void DestroyBranch(GameObject go)
