@@ -41,10 +41,16 @@ public sealed class Game : IDisposable
         return printed;
     }
 
-    /// <summary>From the main menu through the mission selection and the loadout into play.</summary>
+    /// <summary>From the main menu through the mission selection to the mission's loadout.</summary>
+    public string OpenLoadout(int level)
+    {
+        return Run("tap btn_start", "tap btn_mission_" + level, "tap btn_play", "wait 1");
+    }
+
+    /// <summary>On from the loadout into play.</summary>
     public string PlayMission(int level)
     {
-        return Run("tap btn_start", "tap btn_mission_" + level, "tap btn_play", "wait 1", "tap btn_play", "wait 1");
+        return OpenLoadout(level) + Run("tap btn_play", "wait 1");
     }
 
     /// <summary>The live object of that type that is active in the scene.</summary>

@@ -39,7 +39,7 @@ public class MissionTests
     public void LoadoutEquipsUnlockedItemsAndKeepsLockedOnesDisabled()
     {
         using var game = new Game(Played + "ACT_LEVEL=2 IAP_HUEY=1");
-        string screen = game.Run("tap btn_start", "tap btn_mission_1", "tap btn_play", "wait 1");
+        string screen = game.OpenLoadout(1);
         Assert.Contains("label lbl_copter_name \"SCOUT\"", screen);
         Assert.Contains("button btn_heli_3 (DISABLED)", screen);
         Assert.Contains("label lbl_heli_3_level \"MISSION 3\"", screen);
@@ -65,7 +65,7 @@ public class MissionTests
     public void HueyIsLockedOrForSaleOrSelectable(string settings, string shown, string hidden)
     {
         using var game = new Game(Played + settings);
-        string screen = game.Run("tap btn_start", "tap btn_mission_1", "tap btn_play", "wait 1");
+        string screen = game.OpenLoadout(1);
         Assert.Contains(shown, screen);
         Assert.DoesNotContain(hidden, screen);
     }
@@ -74,7 +74,7 @@ public class MissionTests
     public void AnUnpaidPurchaseFailsAndUnlocksNothing()
     {
         using var game = new Game(Played + "ACT_LEVEL=2");
-        game.Run("tap btn_start", "tap btn_mission_1", "tap btn_play", "wait 1");
+        game.OpenLoadout(1);
         string screen = game.Run("tap btn_heli_2_get_now");
         Assert.Contains("BILLING purchase huey", screen);
         Assert.Contains("button btn_heli_2_get_now", screen);
@@ -87,7 +87,7 @@ public class MissionTests
     {
         using var game = new Game(Played + "ACT_LEVEL=2");
         Billing.SetPaidForTest("huey");
-        game.Run("tap btn_start", "tap btn_mission_1", "tap btn_play", "wait 1");
+        game.OpenLoadout(1);
         string screen = game.Run("tap btn_weapon_2_get_now");
         Assert.Contains("button btn_heli_2\n", screen);
         Assert.Contains("button btn_weapon_2\n", screen);

@@ -37,7 +37,7 @@ public class PopupTests
     public void ControlHintShowsOnceOnMissionTwoAndSavesEachPress()
     {
         using var game = new Game("TUTORIAL_PLAYED=1 ACT_LEVEL=2");
-        Assert.Contains("[ControlHintGUI]", game.Run("tap btn_start", "tap btn_mission_2", "tap btn_play", "wait 1"));
+        Assert.Contains("[ControlHintGUI]", game.OpenLoadout(2));
         Assert.Contains("\"PRO\"", game.Run("tap btn_control_difficulty"));
         Assert.Equal(1, PlayerPrefs.GetInt("CONTROL_DIFFICULTY"));
         Assert.Contains("\"AMATEUR\"", game.Run("tap btn_control_difficulty"));
@@ -45,14 +45,14 @@ public class PopupTests
         Assert.DoesNotContain("[ControlHintGUI]", game.Run("tap btn_ok"));
 
         game.Run("tap btn_back", "wait 1");
-        Assert.DoesNotContain("[ControlHintGUI]", game.Run("tap btn_start", "tap btn_mission_2", "tap btn_play", "wait 1"));
+        Assert.DoesNotContain("[ControlHintGUI]", game.OpenLoadout(2));
     }
 
     [Fact]
     public void UnlockPopupsNameTheItemAndOnlyTheLastOpenedTakesTheGamepad()
     {
         using var game = new Game("TUTORIAL_PLAYED=1 ACT_LEVEL=2 JUST_LEVEL_UP=1 CONTROL_HINT_SHOWED=1");
-        string screen = game.Run("tap btn_start", "tap btn_mission_2", "tap btn_play", "wait 1");
+        string screen = game.OpenLoadout(2);
         Assert.Contains("label lbl_title \"NEW HELICOPTER UNLOCKED\"", screen);
         Assert.Contains("label lbl_name \"HUEY\"", screen);
         Assert.Contains("label lbl_title \"NEW WEAPON UNLOCKED\"", screen);
