@@ -36,8 +36,6 @@ public class CGame : MonoBehaviour
     //PREFABS
     public GameManager p_GameManager;
 
-    public eApplicationLevel applicationLevel;
-
     bool changingLevel;
     FMOD.Studio.EventInstance music;
 
@@ -100,7 +98,6 @@ public class CGame : MonoBehaviour
         menuLayer.CloseSelectMissionGUI();
         menuLayer.CloseStartGameGUI();
 
-        applicationLevel = level;
         switch (level)
         {
             case eApplicationLevel.menu:

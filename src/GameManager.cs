@@ -124,10 +124,7 @@ public class GameManager : MonoBehaviour
         time += Time.deltaTime;
 
         if (helicopter != null)
-        {
             UpdateHelicopter();
-            hud.SetHeliMax(helicopter.Info.Slots);
-        }
 
         hud.SetHeliAct(onHeli);
         hud.SetSavedAct(saved);
