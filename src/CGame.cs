@@ -132,14 +132,14 @@ public class CGame : MonoBehaviour
         gameManager.Init(m);
     }
 
-    void PlayMusic(SoundManager.eSoundType type)
+    public void PlayMusic(SoundManager.eSoundType type)
     {
         music = SoundManager.Instance.GetEvent(type);
         if (music != null)
             music.start();
     }
 
-    void StopMusic()
+    public void StopMusic()
     {
         if (music != null)
         {

@@ -102,6 +102,10 @@ public class OptionsGUI : GUIPopup
         SoundManager.Instance.PlayGUITap();
         User.IsSoundEnabled = !User.IsSoundEnabled;
         User.Save();
+        if (User.IsSoundEnabled)
+            CGame.Instance.PlayMusic(SoundManager.eSoundType.Music_Menu);
+        else
+            CGame.Instance.StopMusic();
         RefreshValues();
     }
 

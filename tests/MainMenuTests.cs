@@ -23,6 +23,7 @@ public class MainMenuTests
         game.Run("tap btn_options");
         string screen = game.Run("tap btn_sound", "tap btn_voice", "tap btn_control_difficulty");
         Assert.Contains("label lbl_sound_val \"OFF\"", screen);
+        Assert.Contains("FMOD stop event:/MidPerformance/Music_Menu ALLOWFADEOUT", screen);
         Assert.Contains("label lbl_voice_val \"OFF\"", screen);
         Assert.Contains("label lbl_control_difficulty_val \"PRO\"", screen);
         Assert.Contains("[MainMenuGUI]", game.Run("tap btn_back", "wait 1"));
@@ -33,6 +34,7 @@ public class MainMenuTests
         Assert.Equal(eControl.pro, User.ControlDifficulty);
         game.Run("tap btn_options");
         Assert.Contains("label lbl_control_difficulty_val \"AMATEUR\"", game.Run("tap btn_control_difficulty"));
+        Assert.Contains("FMOD start event:/MidPerformance/Music_Menu", game.Run("tap btn_sound"));
     }
 
     [Fact]
