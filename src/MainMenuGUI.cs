@@ -98,6 +98,7 @@ public class MainMenuGUI : GUIMenu
     {
         base.OnDestroy();
         EtceteraAndroidManager.alertButtonClickedEvent -= ExitGame;
+        EtceteraAndroidManager.alertCancelledEvent -= CancelExit;
         Prime31.GPGManager.authenticationSucceededEvent -= ResfreshGPGSButtonsin;
         Prime31.GPGManager.authenticationFailedEvent -= ResfreshGPGSButtonsout;
         Prime31.GPGManager.userSignedOutEvent -= LoggedOut;

@@ -54,6 +54,8 @@ public class StartGameGUI : GUIMenu
 	public SpriteText lbl_mission_name;
 	public SpriteText lbl_mission_desc;
 	
+	private Coroutine refreshAfterBuy;
+	
 	public void Init() 
 	{ 
 		// These subscriptions must be matched by the removals in OnPlay and OnBack. Calling Init
@@ -772,8 +774,9 @@ public class StartGameGUI : GUIMenu
 		Refresh();
 		// Refresh runs once at once and then again through RefreshAfterBuy, so the layout is
 		// redrawn up to three times for one purchase.
-		StopCoroutine (RefreshAfterBuy());
-		StartCoroutine (RefreshAfterBuy());
+		if (refreshAfterBuy != null)
+			StopCoroutine (refreshAfterBuy);
+		refreshAfterBuy = StartCoroutine (RefreshAfterBuy());
 	}
 	public void purchaseFailed(eIAP p, string s){
 		Debug.Log("purchase failed: "+p.ToString()+" "+s);

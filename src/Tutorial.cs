@@ -138,20 +138,13 @@ public class Tutorial : MonoBehaviour
                 if (Input.touches[0].position.x < Screen.width / 2)
                 {
                     leftInputHeld = true;
-                    // With one touch the other side is released; with two, the second touch can
-                    // add the other side.
-                    if (Input.touchCount == 1)
-                    {
-                        rightInputHeld = false;
-                    }
+                    // The first touch releases the other side; a second touch can add it again.
+                    rightInputHeld = false;
                 }
                 else
                 {
                     rightInputHeld = true;
-                    if (Input.touchCount == 1)
-                    {
-                        leftInputHeld = false;
-                    }
+                    leftInputHeld = false;
                 }
                 if (Input.touchCount == 2)
                 {

@@ -229,10 +229,7 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in EngineLoop.coroutines.Where(c => c.owner == this && c.routine == routine)) co.done = true;
-        }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
 
         public void StopAllCoroutines()
         {
