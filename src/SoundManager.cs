@@ -214,11 +214,11 @@ public class SoundManager : MonoBehaviour
 
             FMOD.Studio.ParameterInstance paramExplosion = null;
             FMOD.Studio.ParameterInstance paramDist = null;
-            FMOD.Studio.ParameterInstance paamReverb = null;
+            FMOD.Studio.ParameterInstance paramReverb = null;
 
             eventInstance.getParameter("Explosion", out paramExplosion);
             eventInstance.getParameter("Distance", out paramDist);
-            eventInstance.getParameter("Reverb", out paamReverb);
+            eventInstance.getParameter("Reverb", out paramReverb);
 
             paramExplosion.setValue(pExplosion);
 
@@ -229,8 +229,8 @@ public class SoundManager : MonoBehaviour
 
             // Reverb is set to 1 only while the game manager reports being in a cave, and is
             // skipped if the event has no such parameter.
-            if (paamReverb != null)
-                paamReverb.setValue(CGame.gameManager != null && CGame.gameManager.isInCave ? 1f : 0f);
+            if (paramReverb != null)
+                paramReverb.setValue(CGame.gameManager != null && CGame.gameManager.isInCave ? 1f : 0f);
 
             eventInstance.start();
             // Releasing right after start lets FMOD free the instance once it finishes playing.

@@ -482,7 +482,7 @@ public class Tutorial : MonoBehaviour
             SetState(eTutorialState.PickUp);
             CGame.popupLayer.ShowTutorialGUI(Localization.Localize("TUTORIAL_title_8"), Localization.Localize("TUTORIAL_desc_8"), 0, 0);
             StopAllCoroutines();
-            StartCoroutine(WaitBeforPickupMethod());
+            StartCoroutine(WaitBeforePickupMethod());
             isInputEnabled = false;
         }
     }
@@ -491,7 +491,7 @@ public class Tutorial : MonoBehaviour
     /// Slows time almost to stop, then waits 0.002 scaled seconds (about 2 s in real time at
     /// timeScale 0.001) before input returns and time eases back to 1 over one real second.
     /// </summary>
-    IEnumerator WaitBeforPickupMethod()
+    IEnumerator WaitBeforePickupMethod()
     {
         yield return StartCoroutine(LerpTimescale(0.001f, 0.65f));
         yield return new WaitForSeconds(0.002f);
